@@ -1,0 +1,16 @@
+/*
+ * Forwards a dialog's result and open state to the DialogSavePictureManager object, which is found
+ * by name on every call.
+ */
+using UnityEngine;
+
+public class DialogBackPressResult : MonoBehaviour {
+	
+	public void SetResult( bool result ) {
+        GameObject.Find("DialogSavePictureManager").GetComponent<DialogSavePictureManager>().SetDialogResult( result );
+    }
+
+    public void SetState( bool state ) {
+        GameObject.Find("DialogSavePictureManager").GetComponent<DialogSavePictureManager>().SetDialogState( state );
+    }
+}

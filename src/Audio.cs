@@ -57,12 +57,14 @@ public class Audio : MonoBehaviour
         jacinaZvuka[2] = Delete.volume;
         jacinaZvuka[3] = CameraClick.volume;
 
-        // Check if music and sound FX should be enabled
+        // Check if music and sound FX should be enabled; MusicOn starts the music, so whether it
+        // was already playing is read before
+        bool bWasPlaying = Loop01.isPlaying;
         MusicEnabled = PlayerPrefs.GetInt("Music", 1) == 1;
         FXEnabled = PlayerPrefs.GetInt("Sounds", 1) == 1;
 
         // Start the background music with a fade-in effect
-        if (!Loop01.isPlaying)
+        if (!bWasPlaying)
         {
             StartCoroutine(FadeIn(Loop01, 0.5f));
         }

@@ -44,7 +44,7 @@ namespace UnityEngine {
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object {
         public int width { get; protected set; }

@@ -140,7 +140,7 @@ namespace UnityEngine {
     public class Transform : Component {
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         // A child follows its parent by its offset; rotation and scale do not carry over.
@@ -148,7 +148,7 @@ namespace UnityEngine {
             get { return parentT == null ? localPosition : parentT.position + localPosition; }
             set { localPosition = parentT == null ? value : value - parentT.position; }
         }
-        public Transform parent { get { return parentT; } set { SetParent(value); } }
+        public Transform parent { get { return parentT; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 

@@ -35,12 +35,12 @@ public static class Host {
         }
     }
 
-    // "load" runs the frame that loads the scene and the new scene's first one.
     public static void Run(string line) {
         string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         try {
             switch (a.Length == 0 ? "" : a[0]) {
                 case "": return;
+                // The frame that loads the scene, then the new scene's first one.
                 case "load": Application.LoadLevel(a[1]); Frames(2); return;
                 case "wait": Frames((int)Math.Round(Number(a[1]) * 60)); return;
                 case "tap":

@@ -13,7 +13,6 @@ using Xunit;
 
 public class RoomTests : Game {
     static readonly Vector2 hidePos = new Vector2(10000, 10000);
-    static readonly string[] zones = { "wallCollider", "middleCollider", "floorCollider", "ceilingCollider", "menuCollider", "bottomCollider", "leftWallCollider", "rightWallCollider" };
 
     void OpenRoom(int room) {
         Run("load izborSoba", "wait 0.6", "click btnRoomClick " + room, "wait 0.2");

@@ -99,20 +99,19 @@ namespace UnityEngine.SceneManagement {
         static bool Alive(MonoBehaviour m) { return m && m.gameObject.activeInHierarchy; }
 
         internal static void Added(Component c) {
-            if (c is MonoBehaviour m && m.gameObject.activeInHierarchy) {
-                if (loading != null) loading.Add(m);
-                else Wake(m);
-            }
+            if (c is MonoBehaviour m && m.gameObject.activeInHierarchy) Enable(m);
         }
 
         internal static void Activate(GameObject go) {
-            foreach (MonoBehaviour m in go.components.OfType<MonoBehaviour>().ToArray()) {
-                if (loading != null) loading.Add(m);
-                else Wake(m);
-            }
+            foreach (MonoBehaviour m in go.components.OfType<MonoBehaviour>().ToArray()) Enable(m);
             foreach (Transform child in go.transform.children.ToArray()) {
                 if (child.gameObject.activeSelf) Activate(child.gameObject);
             }
+        }
+
+        static void Enable(MonoBehaviour m) {
+            if (loading != null) loading.Add(m);
+            else Wake(m);
         }
 
         static void Wake(MonoBehaviour m) {

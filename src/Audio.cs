@@ -131,11 +131,11 @@ public class Audio : MonoBehaviour
         if (bSoundOn)
         {
             PlayerPrefs.SetInt("Music", 0);
+            // The current volume is saved before it is zeroed so MusicOn can restore it.
+            jacinaZvuka[0] = Loop01.volume;
         }
         bSoundOn = false;
 
-        // The current volume is saved before it is zeroed so MusicOn can restore it.
-        jacinaZvuka[0] = Loop01.volume;
         Loop01.volume = 0;
     }
 
@@ -170,12 +170,12 @@ public class Audio : MonoBehaviour
         if (bFXOn)
         {
             PlayerPrefs.SetInt("Sounds", 0);
+            jacinaZvuka[1] = BtnClick.volume;
+            jacinaZvuka[2] = Delete.volume;
+            jacinaZvuka[3] = CameraClick.volume;
         }
         bFXOn = false;
 
-        jacinaZvuka[1] = BtnClick.volume;
-        jacinaZvuka[2] = Delete.volume;
-        jacinaZvuka[3] = CameraClick.volume;
         BtnClick.volume = 0;
         Delete.volume = 0;
         CameraClick.volume = 0;

@@ -56,6 +56,11 @@ public class CrossPromotion : MonoBehaviour
 
     private void Awake()
     {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         instance = this;
         transform.name = "CrossPromotion";
         DontDestroyOnLoad(this.gameObject);
@@ -91,7 +96,7 @@ public class CrossPromotion : MonoBehaviour
         WWW www = new WWW("https://www.google.com");
         while (!timerExpired && !www.isDone)
             yield return new WaitForEndOfFrame();
-        if ((www.isDone))
+        if (www.isDone && www.error == null)
         {
             internetOn = true;
         }

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -38,7 +39,7 @@ public class EverywhereTests : Game {
         Assert.True(audio.Loop01.volume < 0.2f);
         Run("wait 1.5");
         Assert.Equal(0.6f, audio.Loop01.volume);
-        Run("click MusicOff", "click FXOff");
+        Run("click MusicOff", "click FXOff", "click FXOff");
         Assert.Equal(0, audio.Loop01.volume);
         Assert.Equal(0, audio.CameraClick.volume);
         Run("click FXOn");
@@ -49,7 +50,7 @@ public class EverywhereTests : Game {
         Run("wait 1.5");
         Assert.Equal(0, audio.Loop01.volume);
         Assert.Equal(1, audio.BtnClick.volume);
-        Run("click MusicOn");
+        Run("click MusicOff", "click MusicOn");
         Assert.Equal(0.6f, audio.Loop01.volume);
     }
 
@@ -62,11 +63,14 @@ public class EverywhereTests : Game {
                 WaitFor(() => { try { new TcpClient("127.0.0.1", 8765).Dispose(); return true; } catch (SocketException) { return false; } });
                 Environment.SetEnvironmentVariable("WWW_HOST", "127.0.0.1:8765");
                 LoadCrossPromotion();
+                Run("load splash", "wait 0.5");
             } finally {
                 server.Kill();
             }
         }
         Assert.Equal(new[] { "Puzzle Garden", "Pet Salon" }, CrossPromotion.ListGamesOfferWall.Select(app => app.appName));
+        Assert.Single(SceneManager.objects, go => go.name == "CrossPromotion");
+        Assert.Equal(2, CrossPromotion.ListGamesInterstitial.Count);
 
         Run("load meni", "show PopUpCrossPromotionOfferWall", "wait 0.3");
         Transform items = Canvas.Find(scrollView);

@@ -70,10 +70,12 @@ public class CaptureCam : MonoBehaviour {
 
 
         Texture2D newTex = (Texture2D)Instantiate(tex);
+        Destroy(tex);
 
         TextureScale.Bilinear(newTex, 512, 256);
 
         bytes = newTex.EncodeToPNG();
+        Destroy(newTex);
 
 
         
@@ -96,10 +98,12 @@ public class CaptureCam : MonoBehaviour {
 
 
         Texture2D newTex = (Texture2D)Instantiate(tex);
+        Destroy(tex);
 
         TextureScale.Bilinear(newTex, 512, 256);
 
         bytes = newTex.EncodeToPNG();
+        Destroy(newTex);
 
 
 
@@ -128,6 +132,7 @@ public class CaptureCam : MonoBehaviour {
 
 
         Texture2D newTex = (Texture2D)Instantiate(tex);
+        Destroy(tex);
 
         TextureScale.Bilinear(newTex, 1024, Mathf.FloorToInt(1024 * th / tw));
 

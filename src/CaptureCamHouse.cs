@@ -99,6 +99,7 @@ public class CaptureCamHouse : MonoBehaviour {
 
 
         Texture2D newTex = (Texture2D)Instantiate(tex);
+        Destroy(tex);
 
         TextureScale.Bilinear(newTex, 1024, 1024 * textureHeight2 / textureWidth2);
 

@@ -359,6 +359,7 @@ public class Furniture : MonoBehaviour
 
                 if (furnitureList[i].ID == item.name)
                 {
+                    droppedItemsList.Remove(furnitureList[i]);
                     furnitureList.RemoveAt(i);
                     Destroy(item.gameObject, 0.3f);
                     animDel.SetTrigger("tDelete");
@@ -377,7 +378,8 @@ public class Furniture : MonoBehaviour
                 {
                     newItem = rItem;
                     newItem.bMove = true;
-                    droppedItemsList.Add(newItem);
+                    if (!droppedItemsList.Contains(newItem))
+                        droppedItemsList.Add(newItem);
                 }
             }
         }
@@ -533,8 +535,14 @@ public class Furniture : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new RoomDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/rd" + Interfejs.SelectedRoom.ToString() + ".dat", FileMode.Open);
-            data =(RoomData) bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                data =(RoomData) bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
         if(data!=null)
         {

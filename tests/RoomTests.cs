@@ -73,6 +73,11 @@ public class RoomTests : Game {
         Assert.Null(Item("painting"));
         Assert.True(Find<Animator>("collDELETE").GetBool("tDelete"));
         Assert.True(Find<Audio>("AUDIO").Delete.isPlaying);
+
+        // An item still sliding into place is deleted as well.
+        Run("tap " + At(0.75f, 3.3f), "drag " + At(0.75f, 0) + " " + At(bin.x, bin.y), "wait 0.5");
+        Assert.Null(Item("rug"));
+        Assert.DoesNotContain("Exception in Furniture", Output);
     }
 
     // Leaving saves the room and its snapshot; reopening it restores the tiles and the items at

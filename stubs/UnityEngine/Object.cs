@@ -1,6 +1,7 @@
 /*
  * Stand-in for the Unity engine: objects, components and the scene tree. A destroyed object
- * compares equal to null, as Unity's == and bool do.
+ * compares equal to null, as Unity's == and bool do, and a destroyed component throws when asked for
+ * its components.
  */
 using System;
 using System.Collections;
@@ -39,7 +40,14 @@ namespace UnityEngine {
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        public T GetComponent<T>() {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            return gameObject.GetComponent<T>();
+        }
+    }
+
+    public class MissingReferenceException : Exception {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Behaviour : Component { }

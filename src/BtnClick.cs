@@ -66,20 +66,20 @@ public class BtnClick : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                Vector2 position = (Vector2)cam.ScreenToWorldPoint(Input.mousePosition);
-                Collider2D danceFloorTile = Physics2D.OverlapPoint(position);
-                if (danceFloorTile != null)
+                Vector2 position = cam.ScreenToWorldPoint(Input.mousePosition);
+                Collider2D hitCollider = Physics2D.OverlapPoint(position);
+                if (hitCollider != null)
                 {
                     // Colliders sit on a child of the button, so the tagged parent is treated as
                     // the button itself.
-                    if (danceFloorTile.transform.parent.tag == "button")
+                    if (hitCollider.transform.parent.tag == "button")
                     {
-                        anim = (danceFloorTile.transform.parent.gameObject).GetComponent<Animator>();
+                        anim = hitCollider.transform.parent.gameObject.GetComponent<Animator>();
                         if (anim != null)
                         {
                             anim.SetBool("bBtnDown", true);
                         }
-                        pritisnutoDugme = danceFloorTile.transform.parent.gameObject;
+                        pritisnutoDugme = hitCollider.transform.parent.gameObject;
                     }
                 }
             }
@@ -93,13 +93,13 @@ public class BtnClick : MonoBehaviour
                     {
                         anim.SetBool("bBtnDown", false);
                     }
-                    Vector2 position = (Vector2)cam.ScreenToWorldPoint(Input.mousePosition);
-                    Collider2D danceFloorTile = Physics2D.OverlapPoint(position);
-                    if (danceFloorTile != null)
+                    Vector2 position = cam.ScreenToWorldPoint(Input.mousePosition);
+                    Collider2D hitCollider = Physics2D.OverlapPoint(position);
+                    if (hitCollider != null)
                     {
                         // Releasing after dragging off the button resets its animation but raises
                         // no click.
-                        if (danceFloorTile.transform.parent.gameObject == pritisnutoDugme)
+                        if (hitCollider.transform.parent.gameObject == pritisnutoDugme)
                         {
                             OnBtnClick(pritisnutoDugme);
                         }

@@ -32,7 +32,7 @@ public class RoomSelect : MonoBehaviour {
     /// Escape does.
     /// </summary>
     private bool bMenuShare;
-    private bool bMenuRestet;
+    private bool bMenuReset;
     private bool bMenuInfo;
 	/// <summary>
 	/// Static, so it survives scene loads: only the first Awake in a session redirects to the
@@ -85,7 +85,7 @@ public class RoomSelect : MonoBehaviour {
             if( this.bMenuShare ) {
                 this.btnMenuShareCloseClick();
                     
-            } else if( this.bMenuRestet ) { 
+            } else if( this.bMenuReset ) { 
                 this.btnResetNoClick(); 
                         
             } else if( this.bMenuInfo ) { 
@@ -150,7 +150,7 @@ public class RoomSelect : MonoBehaviour {
         // through btnResetNoClick.
         MenuResetConfirm.gameObject.SetActive( true );
         MenuResetConfirm.anchoredPosition = Vector2.zero;
-        this.bMenuRestet = true;
+        this.bMenuReset = true;
         HideDollHouse();
     }
     public void btnResetYesClick() {
@@ -182,12 +182,12 @@ public class RoomSelect : MonoBehaviour {
         
         MenuResetConfirm.anchoredPosition = hidePos;
         MenuResetConfirm.gameObject.SetActive( false );
-        this.bMenuRestet = false;
+        this.bMenuReset = false;
         ShowDollHouse();
     }
     public void btnResetNoClick() {
 		audio.PlayBtnClick();
-        this.bMenuRestet = false;
+        this.bMenuReset = false;
         ClickCounter.ClickedOnBtn();
         MenuResetConfirm.anchoredPosition = hidePos;
         MenuResetConfirm.gameObject.SetActive( false );
@@ -231,9 +231,9 @@ public class RoomSelect : MonoBehaviour {
 		// Asks the current Android activity to run its Java method checkPermissionAndRun; any
 		// exception is only logged, and the share panel stays open.
 		try {
-			using (AndroidJavaClass sunnyClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
-				using (AndroidJavaObject sunnyActive = sunnyClass.GetStatic <AndroidJavaObject> ("currentActivity")) {
-					sunnyActive.Call ("checkPermissionAndRun");
+			using (AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
+				using (AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity")) {
+					currentActivity.Call ("checkPermissionAndRun");
 				}
 			}
 		} catch {

@@ -28,7 +28,7 @@ public class CaptureCam : MonoBehaviour {
     }
 
     public void SetCam(float minX, float maxX) {
-        float wid = (float)Screen.width / (float)Screen.height;
+        float wid = (float)Screen.width / Screen.height;
 
         float camw = 2 * Camera.main.orthographicSize * wid;
 
@@ -69,7 +69,7 @@ public class CaptureCam : MonoBehaviour {
         Destroy(rt);
 
 
-        Texture2D newTex = (Texture2D)Instantiate(tex);
+        Texture2D newTex = Instantiate(tex);
         Destroy(tex);
 
         TextureScale.Bilinear(newTex, 512, 256);
@@ -97,7 +97,7 @@ public class CaptureCam : MonoBehaviour {
         Destroy(rt);
 
 
-        Texture2D newTex = (Texture2D)Instantiate(tex);
+        Texture2D newTex = Instantiate(tex);
         Destroy(tex);
 
         TextureScale.Bilinear(newTex, 512, 256);
@@ -131,18 +131,16 @@ public class CaptureCam : MonoBehaviour {
         Destroy(rt);
 
 
-        Texture2D newTex = (Texture2D)Instantiate(tex);
+        Texture2D newTex = Instantiate(tex);
         Destroy(tex);
 
-        TextureScale.Bilinear(newTex, 1024, Mathf.FloorToInt(1024 * th / tw));
+        TextureScale.Bilinear(newTex, 1024, 1024 * th / tw);
 
 
         if(!Directory.Exists(path + "CAPTURE")) {
             Directory.CreateDirectory(path + "CAPTURE");
         }
 
-        bytes = null;
-        
         bytes = newTex.EncodeToPNG();
         
 

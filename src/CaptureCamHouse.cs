@@ -98,7 +98,7 @@ public class CaptureCamHouse : MonoBehaviour {
         Destroy(rt);
 
 
-        Texture2D newTex = (Texture2D)Instantiate(tex);
+        Texture2D newTex = Instantiate(tex);
         Destroy(tex);
 
         TextureScale.Bilinear(newTex, 1024, 1024 * textureHeight2 / textureWidth2);

@@ -208,7 +208,7 @@ public class CrossPromotion : MonoBehaviour
                 {
                     GameInterstitial appStartInterstitial = new GameInterstitial();
                     appStartInterstitial.appLink = appStartNode.SelectSingleNode("link").InnerText;
-                    string putanjaStartInterstitial = "https://www.crosspromo.example/content/CrossPromotionUnity/Android/interstitial/Landscape/" + appStartNode.SelectSingleNode("interstitial").InnerText + ".png"; ;
+                    string putanjaStartInterstitial = "https://www.crosspromo.example/content/CrossPromotionUnity/Android/interstitial/Landscape/" + appStartNode.SelectSingleNode("interstitial").InnerText + ".png";
 
                     WWW interstitialTexStart = new WWW(Uri.EscapeUriString(putanjaStartInterstitial));
                     SetTimer();
@@ -227,7 +227,7 @@ public class CrossPromotion : MonoBehaviour
 
                     GameInterstitial appExitInterstitial = new GameInterstitial();
                     appExitInterstitial.appLink = appExitNode.SelectSingleNode("link").InnerText;
-                    string putanjaExitInterstitial = "https://www.crosspromo.example/content/CrossPromotionUnity/Android/interstitial/Landscape/" + appExitNode.SelectSingleNode("interstitial").InnerText + ".png"; ;
+                    string putanjaExitInterstitial = "https://www.crosspromo.example/content/CrossPromotionUnity/Android/interstitial/Landscape/" + appExitNode.SelectSingleNode("interstitial").InnerText + ".png";
 
                     WWW interstitialTexExit = new WWW(Uri.EscapeUriString(putanjaExitInterstitial));
                     SetTimer();
@@ -267,9 +267,9 @@ public class CrossPromotion : MonoBehaviour
         {
             for (int i = 0; i < ListGamesOfferWall.Count; i++)
             {
-                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").transform.GetChild(i).GetChild(1).GetComponent<RawImage>().texture = ListGamesOfferWall[i].appIcon;
-                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").transform.GetChild(i).GetChild(2).GetComponent<Text>().text = ListGamesOfferWall[i].appName;
-                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").transform.GetChild(i).GetComponent<OfferWallLink>().appLink = ListGamesOfferWall[i].appLink;
+                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").GetChild(i).GetChild(1).GetComponent<RawImage>().texture = ListGamesOfferWall[i].appIcon;
+                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").GetChild(i).GetChild(2).GetComponent<Text>().text = ListGamesOfferWall[i].appName;
+                obj.Find("PopUps/PopUpCrossPromotionOfferWall/AnimationHolder/Body/ContentHolder/ContentBg/ScrollView").GetChild(i).GetComponent<OfferWallLink>().appLink = ListGamesOfferWall[i].appLink;
 
             }
         }

@@ -98,7 +98,7 @@ public class DynamicScrollView : MonoBehaviour
 
     private void InitializeNewItem(string name)
     {
-        GameObject _tempItem = Instantiate(item) as GameObject;
+        GameObject _tempItem = Instantiate(item);
         _tempItem.name = name;
         _tempItem.transform.SetParent(gridLayout.transform);
         _tempItem.transform.localScale = new Vector3(1, 1, 1);

@@ -352,8 +352,8 @@ public class Furniture : MonoBehaviour
     }
     public void DropItem(string itemID, Transform item)
     {
-        LayerMask mask =(LayerMask) (1 << 12);
-        if (Physics2D.OverlapCircle(new Vector2(this.collDELETE.transform.position.x, this.collDELETE.transform.position.y), this.collDELETE.radius,(int)mask)) {
+        LayerMask mask = 1 << 12;
+        if (Physics2D.OverlapCircle(new Vector2(this.collDELETE.transform.position.x, this.collDELETE.transform.position.y), this.collDELETE.radius, mask)) {
             for (int i = furnitureList.Count - 1; i >= 0; i--)
             {
 
@@ -476,9 +476,7 @@ public class Furniture : MonoBehaviour
     string SerializeObject(RoomData rd)
     {
         var sb = new System.Text.StringBuilder();
-        var room = rd.floorTexName;
-        var waa = rd.wallTexName;
-        sb.Append(room + ";" + waa);
+        sb.Append(rd.floorTexName + ";" + rd.wallTexName);
 
         foreach (var item in rd.saveFurnitureList)
         {

@@ -16,7 +16,7 @@ public class Audio : MonoBehaviour
 
     private static Audio Instance; // Singleton instance
     
-    private bool bSoundOn = true; // Flag determining if the music is on
+    private bool bMusicOn = true; // Flag determining if the music is on
     /// <summary>
     /// Slot 0 holds the music volume, and slots 1 to 3 hold the button, delete and camera volumes.
     /// </summary>
@@ -24,7 +24,7 @@ public class Audio : MonoBehaviour
 
     public bool MusicEnabled
     {
-        get { return bSoundOn; }
+        get { return bMusicOn; }
         set
         {
             if (value) 
@@ -72,7 +72,7 @@ public class Audio : MonoBehaviour
 
     private IEnumerator FadeIn(AudioSource sound, float time)
     {
-        if (bSoundOn)
+        if (bMusicOn)
         {
             float originalVolume = sound.volume;
             sound.volume = 0.1f;
@@ -113,11 +113,11 @@ public class Audio : MonoBehaviour
 
     public void MusicOn()
     {
-        if (!bSoundOn)
+        if (!bMusicOn)
         {
             PlayerPrefs.SetInt("Music", 1);
         }
-        bSoundOn = true;
+        bMusicOn = true;
 
         Loop01.volume = jacinaZvuka[0];
         if (!Loop01.isPlaying)
@@ -128,13 +128,13 @@ public class Audio : MonoBehaviour
 
     public void MusicOff()
     {
-        if (bSoundOn)
+        if (bMusicOn)
         {
             PlayerPrefs.SetInt("Music", 0);
             // The current volume is saved before it is zeroed so MusicOn can restore it.
             jacinaZvuka[0] = Loop01.volume;
         }
-        bSoundOn = false;
+        bMusicOn = false;
 
         Loop01.volume = 0;
     }
